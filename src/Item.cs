@@ -28,7 +28,7 @@ namespace UnMetalSaveManager
             // Builds one icon per type, in the same order as Types.
             Icons = CreateIcons(new List<Types>(Types).Select((Types x) => IconPath(x)));
         }
-        public Item(int id, string name, Types[] types)
+        public Item(int id, string name, params Types[] types)
         {
             Id = id;
             Name = name;
