@@ -14,13 +14,14 @@ namespace UnMetalSaveManager
         /// </summary>
         void HandleStartup(object sender, StartupEventArgs e)
         {
-            var saveData = new SaveManager();
+            var saveData = SaveManager.Instance;
 
             if (saveData.ShortcutProfiles.Count == 0)
             {
                 saveData.ShortcutProfiles.Add(new ShortcutProfile("Default"));
             }
             new ShortcutProfileWindow(saveData, saveData.ShortcutProfiles.First()).Show();
+            new MainWindow(saveData).Show();
         }
 
         private void Application_DispatcherUnhandledException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)
