@@ -17,7 +17,7 @@ public class SaveGameTests
     static string PackedSaveFile(byte[] raw)
     {
         var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".sav");
-        File.WriteAllBytes(path, SaveGame.Encrypt(SaveGame.Compress((byte[])raw.Clone()), (byte[])Modifiers.Clone()));
+        File.WriteAllBytes(path, SaveGame.Encrypt(SaveGame.Compress(raw), Modifiers));
         return path;
     }
 
