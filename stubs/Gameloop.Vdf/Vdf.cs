@@ -100,7 +100,7 @@ namespace Gameloop.Vdf.Linq
         }
     }
 
-    public class VProperty : VToken
+    public class VProperty
     {
         public string Key { get; }
         public VToken Value { get; }
