@@ -133,7 +133,7 @@ public class SaveGame
         zlib.Inflate(FlushType.Finish);
 
         var buffer = new byte[zlib.TotalBytesOut];
-        Buffer.BlockCopy(zlib.OutputBuffer, 0, buffer, 0, OUTPUT_BUFFER_SIZE);
+        Buffer.BlockCopy(zlib.OutputBuffer, 0, buffer, 0, buffer.Length);
         return buffer;
     }
 

@@ -8,8 +8,8 @@ public class SaveGameTests
 
     static byte[] RawSave()
     {
-        // The size SaveGame.Decompress copies; every shortcut byte starts set.
-        var raw = new byte[94783];
+        // Smaller than SaveGame.Decompress's output buffer; every shortcut byte starts set.
+        var raw = new byte[60000];
         for (int i = 0; i < raw.Length; i++) raw[i] = (byte)(i % 7 + 1);
         return raw;
     }
