@@ -10,11 +10,9 @@ public class Profile
 {
     [XmlIgnore] public string Name { get; set; }
 
+    // XmlSerializer adds the stored slots to this list, so it starts empty.
     [XmlElement("Slots")]
-    public List<SaveSlot> SaveSlots { get; set; } = new List<SaveSlot>
-    {
-        new SaveSlot('a'), new SaveSlot('b'), new SaveSlot('c')
-    };
+    public List<SaveSlot> SaveSlots { get; set; } = new List<SaveSlot>();
 
     public List<Profile> All => new List<Profile>();
 
@@ -25,6 +23,10 @@ public class Profile
     public Profile(string name)
     {
         Name = name;
+        SaveSlots = new List<SaveSlot>
+        {
+            new SaveSlot('a'), new SaveSlot('b'), new SaveSlot('c')
+        };
     }
 
     public static ObservableCollection<Profile> LoadAll(string directoryPath)
@@ -32,7 +34,7 @@ public class Profile
         ObservableCollection<Profile> profiles = new ObservableCollection<Profile>();
         // Each file matching the pattern is deserialized in glob order; one unreadable file throws
         // and aborts the whole load.
-        foreach (FileInfo profileFile in new DirectoryInfo(directoryPath).GlobFiles(Paths.ShortcutProfile("*", false)))
+        foreach (FileInfo profileFile in new DirectoryInfo(directoryPath).GlobFiles(Paths.Profile("*", false)))
         {
             profiles.Add(LoadFromFile(profileFile.FullName));
         }

@@ -37,6 +37,11 @@ public class SaveGame
         }
     }
 
+    // Kept so XmlSerializer can build the saves that a profile file holds.
+    public SaveGame()
+    {
+    }
+
     public SaveGame(string file)
     {
         InputFilePath = file;

@@ -7,6 +7,11 @@ public class SavePool
 {
     public List<SaveGame> SaveGames { get; set; } = new List<SaveGame>();
 
+    // Kept so XmlSerializer can build the pools that a profile file holds.
+    public SavePool()
+    {
+    }
+
     /// <summary>
     /// Always holds ten entries, with chapter N at index N-1. Whether each file exists is not
     /// checked here.

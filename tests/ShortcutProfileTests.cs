@@ -1,3 +1,4 @@
+using System.Xml.Serialization;
 using UnMetalSaveManager;
 using Xunit;
 
@@ -28,6 +29,20 @@ public class ShortcutProfileTests
     {
         Assert.Empty(ShortcutProfile.LoadAll(TempFolder(), Items.Instance.All));
         Assert.Empty(Profile.LoadAll(TempFolder()));
+    }
+
+    [Fact]
+    public void ProfilesFolderLoadsOnlyProfileFilesWithTheirOwnSlotsAndChapters()
+    {
+        var folder = TempFolder();
+        new ShortcutProfile("Stealth").SaveTo(folder);
+        using (var file = File.Create(Path.Combine(folder, Paths.Profile("Main"))))
+            new XmlSerializer(typeof(Profile)).Serialize(file, new Profile("Main"));
+
+        var loaded = Assert.Single(Profile.LoadAll(folder));
+
+        Assert.Equal(new[] { 'a', 'b', 'c' }, loaded.SaveSlots.Select(s => s.SlotLetter));
+        Assert.All(loaded.SaveSlots, s => Assert.Equal(Enumerable.Range(1, 10), s.Chapters.Select(c => c.ChapterNumber)));
     }
 
     [Fact]
