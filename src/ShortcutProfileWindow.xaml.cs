@@ -231,11 +231,11 @@ namespace UnMetalSaveManager
       var saveGame = ViewModel.ShortcutProfile.OriginalSaveGame;
       if (saveGame == null)
       {
-        var outFile = FilenameFromSaveFileDialog();
+        var outFile = FilenameFromOpenFileDialog();
         if (outFile == null)
           return;
-        // With no save attached, the chosen file is loaded and then overwritten in place by
-        // Save().
+        // With no save attached, an existing save is chosen, loaded and then overwritten in place
+        // by Save().
         saveGame = SaveGame.LoadFile(outFile);
       }
       saveGame.ResetShortcuts(ViewModel.ShortcutProfile.Shortcuts);
