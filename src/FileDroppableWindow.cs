@@ -15,7 +15,7 @@ public class FileDroppableWindow : Window
     [DllImport("shell32.dll")]
     private static extern void DragAcceptFiles(nint hwnd, bool fAccept);
 
-    [DllImport("shell32.dll")]
+    [DllImport("shell32.dll", CharSet = CharSet.Unicode)]
     private static extern uint DragQueryFile(nint hDrop, uint iFile, [Out] StringBuilder filename, uint cch);
 
     [DllImport("shell32.dll")]
@@ -67,7 +67,7 @@ public class FileDroppableWindow : Window
             // With a null buffer DragQueryFile returns the name length without the terminator,
             // hence the +1.
             var sb = new StringBuilder((int)DragQueryFile(hDrop, i, null, 0) + 1);
-            DragQueryFile(hDrop, i, sb, 260);
+            DragQueryFile(hDrop, i, sb, (uint)sb.Capacity);
 
             fileNames.Add(sb.ToString());
         }

@@ -22,7 +22,7 @@ namespace UnMetalSaveManager
     const int WM_DROPFILES = 0x0233;
     [DllImport("shell32.dll", EntryPoint = "DragAcceptFiles")]
     static extern void DragAcceptFiles(IntPtr hwnd, bool fAccept);
-    [DllImport("shell32.dll", EntryPoint = "DragQueryFile")]
+    [DllImport("shell32.dll", EntryPoint = "DragQueryFile", CharSet = CharSet.Unicode)]
     static extern uint DragQueryFile(IntPtr hDrop, uint iFile, [Out] StringBuilder? filename, uint cch);
     [DllImport("shell32.dll", EntryPoint = "DragFinish")]
     static extern void DragFinish(IntPtr hDrop);
@@ -325,7 +325,7 @@ namespace UnMetalSaveManager
       {
         // A null buffer returns the path length without its terminator, hence the extra character.
         var buffer = new StringBuilder((int)DragQueryFile(hDrop, i, null, 0) + 1);
-        DragQueryFile(hDrop, i, buffer, 260);
+        DragQueryFile(hDrop, i, buffer, (uint)buffer.Capacity);
         filePaths.Add(buffer.ToString());
       }
 
@@ -341,7 +341,7 @@ namespace UnMetalSaveManager
     {
       // Only the first dropped file is used, and only when its name ends in ".sav".
       var f = files[0];
-      if (!f.EndsWith(".sav"))
+      if (!f.EndsWith(".sav", StringComparison.OrdinalIgnoreCase))
         return;
       LoadShortcutsFromFile(f);
     }
