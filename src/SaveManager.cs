@@ -66,18 +66,11 @@ namespace UnMetalSaveManager
 			CurrentProfile = Profiles.First();
 			// Load game directories
 			GameDirectories = GameDirectory.AvailableDirectories();
-			  // Appends a hard-coded entry whose SaveDir is "test" after the discovered
-			  // directories. GameDirectories is therefore never empty here, and
-			  // CurrentGameDirectory is the first discovered directory, or this entry when none
-			  // was found.
-			  List<GameDirectory> gdc = new List<GameDirectory>();
-			  GameDirectory gd = new GameDirectory();
-            gd.SaveDir = "test";
-            gdc.Add(gd);
-				foreach (var item in gdc)
-				{
-					GameDirectories.Add(item);
-				}
+			// Appends a hard-coded entry whose SaveDir is "test" after the discovered
+			// directories. GameDirectories is therefore never empty here, and
+			// CurrentGameDirectory is the first discovered directory, or this entry when none
+			// was found.
+			GameDirectories.Add(new GameDirectory { SaveDir = "test" });
 			// FirstOrDefault yields null only if GameDirectories is empty, which the entry
 			// appended above prevents.
 			CurrentGameDirectory = GameDirectories.FirstOrDefault();
