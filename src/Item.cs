@@ -24,16 +24,16 @@ namespace UnMetalSaveManager
         {
             Id = id;
             Name = name;
-            Types = new Types[] { type }; ;
+            Types = new Types[] { type };
             // Builds one icon per type, in the same order as Types.
-            Icons = CreateIcons(new List<Types>(Types).Select((Types x) => IconPath(x)));
+            Icons = CreateIcons(Types.Select(x => IconPath(x)));
         }
         public Item(int id, string name, params Types[] types)
         {
             Id = id;
             Name = name;
             Types = types;
-            Icons = CreateIcons(new List<Types>(Types).Select((Types x) => IconPath(x)));
+            Icons = CreateIcons(Types.Select(x => IconPath(x)));
         }
         
         public static string IconPath(Types type) { return IconPath(Enum.GetName(typeof(Items.Types), type)); }

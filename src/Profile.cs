@@ -51,8 +51,7 @@ public class Profile
         XmlSerializer serializer = new XmlSerializer(typeof(Profile));
         using (StringReader reader = new StringReader(s))
         {
-            var r = serializer.Deserialize(reader) as Profile;
-            return r;
+            return serializer.Deserialize(reader) as Profile;
         }
     }
 }
