@@ -26,8 +26,8 @@ public partial class MainWindow : Window
     private void DoStuff()
     {
         OpenFileDialog openFileDialog = new OpenFileDialog();
-        openFileDialog.DefaultExt = "sav";
-        openFileDialog.Filter = "UnMetal save files (*.sav)|*.sav";
+        openFileDialog.DefaultExt = SaveGame.Extension;
+        openFileDialog.Filter = SaveGame.Filter;
         if (openFileDialog.ShowDialog() != true) return;
 
         if (System.IO.File.Exists(openFileDialog.FileName))
@@ -53,8 +53,8 @@ public partial class MainWindow : Window
             saveFile.Compress().Encrypt();
 
             SaveFileDialog saveFileDialog = new SaveFileDialog();
-            saveFileDialog.DefaultExt = "sav";
-            saveFileDialog.Filter = "UnMetal save files (*.sav)|*.sav";
+            saveFileDialog.DefaultExt = SaveGame.Extension;
+            saveFileDialog.Filter = SaveGame.Filter;
             if (saveFileDialog.ShowDialog() != true) return;
 
             if (saveFileDialog.FileName != string.Empty)

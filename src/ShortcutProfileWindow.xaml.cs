@@ -153,8 +153,8 @@ namespace UnMetalSaveManager
     private string? FilenameFromOpenFileDialog()
     {
       OpenFileDialog openFileDialog = new OpenFileDialog();
-      openFileDialog.DefaultExt = "sav";
-      openFileDialog.Filter = "UnMetal save files (*.sav)|*.sav";
+      openFileDialog.DefaultExt = SaveGame.Extension;
+      openFileDialog.Filter = SaveGame.Filter;
       var gd = GameDirectory.AvailableDirectories().FirstOrDefault();
       if (gd != null)
         openFileDialog.InitialDirectory = gd.SaveDir;
@@ -166,8 +166,8 @@ namespace UnMetalSaveManager
     private string? FilenameFromSaveFileDialog()
     {
       Microsoft.Win32.SaveFileDialog saveFileDialog = new Microsoft.Win32.SaveFileDialog();
-      saveFileDialog.DefaultExt = "sav";
-      saveFileDialog.Filter = "UnMetal save files (*.sav)|*.sav";
+      saveFileDialog.DefaultExt = SaveGame.Extension;
+      saveFileDialog.Filter = SaveGame.Filter;
       if (saveFileDialog.ShowDialog() != true || saveFileDialog.FileName == string.Empty)
         return (null);
       return (saveFileDialog.FileName);
