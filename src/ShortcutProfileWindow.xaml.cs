@@ -97,7 +97,8 @@ namespace UnMetalSaveManager
       // Arrow keys have no text input, so they are stored as the codes 1 to 4 instead of
       // characters.
       var switchKeyCodes = new Dictionary<Key, int> {
-         { Key.Up, 1 }, { Key.Down, 2 }, { Key.Left, 3 }, { Key.Right, 4 }
+         { Key.Up, (int)Shortcut.KeyCodes.Up }, { Key.Down, (int)Shortcut.KeyCodes.Down },
+         { Key.Left, (int)Shortcut.KeyCodes.Left }, { Key.Right, (int)Shortcut.KeyCodes.Right }
        };
 
       // Escape ends the batch without changing the key; other keys leave the wait to
@@ -106,7 +107,7 @@ namespace UnMetalSaveManager
         CurrentKeypressTarget.Key = switchKeyCodes[e.Key];
       else if (e.Key == Key.Escape)
         RemainingKeypressTargets.Clear();
-      else if (e.Key != Key.Escape)
+      else
         return;
       KeypressComplete();
     }
