@@ -23,7 +23,7 @@ public partial class MainWindow : Window
     /// Opens a save, lets the user edit the first shortcut profile, rewrites the shortcuts, then
     /// re-encrypts the data to a path the user picks.
     /// </summary>
-    private void DoStuff()
+    private void WriteProfileToSaveCopy()
     {
         OpenFileDialog openFileDialog = new OpenFileDialog();
         openFileDialog.DefaultExt = SaveGame.Extension;
@@ -67,7 +67,7 @@ public partial class MainWindow : Window
 
     private void Button_Click(object sender, RoutedEventArgs e)
     {
-        DoStuff();
+        WriteProfileToSaveCopy();
     }
 
     private void Button_Click_1(object sender, RoutedEventArgs e)

@@ -54,12 +54,12 @@ namespace UnMetalSaveManager
     #region IEditableObject
 
     /// <summary>
-    /// Backup state for IEditableObject; bName and bShortcuts are only meaningful while Editing is
-    /// true.
+    /// Backup state for IEditableObject; backupName and backupShortcuts are only meaningful while
+    /// Editing is true.
     /// </summary>
     private bool Editing;
-    private string bName;
-    private ObservableCollection<Shortcut> bShortcuts;
+    private string backupName;
+    private ObservableCollection<Shortcut> backupShortcuts;
 
     public void AddShortcut(Item item, int key)
     {
@@ -110,11 +110,11 @@ namespace UnMetalSaveManager
 	  if (Editing)
 	    return;
 	  Editing = true;
-	  bName = Name;
+	  backupName = Name;
 	  // The backup holds clones, so edits to shortcuts in the live list do not reach it.
-	  bShortcuts = new ObservableCollection<Shortcut>();
+	  backupShortcuts = new ObservableCollection<Shortcut>();
 	  foreach (var item in Shortcuts)
-	    bShortcuts.Add(item.Clone());
+	    backupShortcuts.Add(item.Clone());
       // Appends one blank row to type into; EndEdit trims it again if it is left empty.
       Shortcuts.Add(new Shortcut());
     }
@@ -124,9 +124,9 @@ namespace UnMetalSaveManager
       if (!Editing)
 	      return;
       Editing = false;
-      Name = bName;
+      Name = backupName;
       // Restores the backed-up list, which discards the blank row BeginEdit appended.
-      Shortcuts = bShortcuts;
+      Shortcuts = backupShortcuts;
     }
 
     public void EndEdit()
@@ -134,8 +134,8 @@ namespace UnMetalSaveManager
       if (!Editing)
 	      return;
       Editing = false;
-      bName = null;
-      bShortcuts = null;
+      backupName = null;
+      backupShortcuts = null;
 	  // Trimming happens after Editing is cleared, so the saved profile never keeps empty rows.
 	  TrimShortcuts();
     }
