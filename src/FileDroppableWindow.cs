@@ -32,14 +32,14 @@ public class FileDroppableWindow : Window
         // get the handle of the window
         nint hwnd = new WindowInteropHelper(this).Handle;
 
-        // set the filter for intersepting OnWnd procedure messages
+        // set the filter for intercepting OnWnd procedure messages
         ((HwndSource)PresentationSource.FromVisual(this)).AddHook(new HwndSourceHook(WndProc));
 
         // accept files 
         DragAcceptFiles(hwnd, true);
     }
 
-    // the filter which intersept OnWnd procedure messages
+    // the filter which intercepts OnWnd procedure messages
     private nint WndProc(nint hwnd, int msg, nint wParam, nint lParam, ref bool handled)
     {
         if (msg == WM_DROPFILES)

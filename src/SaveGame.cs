@@ -268,7 +268,7 @@ public class SaveGame
         return ResetShortcuts(profile.Shortcuts);
     }
 
-    // Erase all shortcuts for this save file and apply the recibed one 
+    // Erase all shortcuts for this save file and apply the received ones
     public SaveGame ResetShortcuts(ObservableCollection<Shortcut> shortcuts)
     {
         // Clearing first makes sure bindings that are not in the new set do not carry over.

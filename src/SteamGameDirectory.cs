@@ -53,7 +53,7 @@ public class SteamGameDirectory : GameDirectory
         // never read, since the launcher folder checked above stands in for it.
         while ((lib = VDF.Value[i.ToString()]) != null)
         {
-            // We have a library.  Get it's path.
+            // We have a library.  Get its path.
             string? path = lib.Value<string>("path");
             // A library without a "path" entry is skipped rather than ending the loop.
             if (path != null && CheckGameInstallPath(path)) return;  // FOUND IT!
