@@ -1,6 +1,3 @@
-using System.IO.Compression;
-using GlobExpressions;
-
 namespace UnMetalSaveManager;
 
 public class Chapter
